@@ -206,8 +206,8 @@ public class ChatApplication : MonoBehaviour
         Debug.Log("Loading data");
         for (int i = 0; i < characters.Count; i++)
         {
-            // Fraction 0..1 used only in the log, despite the percent sign.
-            float progressive = (float)i / characters.Count;
+            // Progress in percent, used only in the log.
+            float progressive = (float)i / characters.Count * 100;
             HistoryData chat = SaveSystem.LoadHistory(i);
 
             if (chat.isInitialized)

@@ -39,6 +39,7 @@ public class MusicManager : MonoBehaviour
 
     public void StopSong()
     {
+        CancelInvoke("StartShuffle");
         _audioSourceMusic.Stop();
         playButton.SetActive(true);
     }

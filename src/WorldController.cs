@@ -26,10 +26,9 @@ public class WorldController : MonoBehaviour
     public void Fire()
     {
         Vector3 posToSpawn = shotPoint.position;
+        // Spawns on z = 1, the plane that the aliens are spawned on.
         posToSpawn.z = 1;
-        // Spawns at shotPoint.position, not at posToSpawn, so the z adjustment above has no effect
-        // on the shot.
-        Instantiate(shotPrefab, shotPoint.position, shotPoint.rotation);
+        Instantiate(shotPrefab, posToSpawn, shotPoint.rotation);
     }
     public Vector3 GetMouseWorldPos()
     {
