@@ -9,7 +9,7 @@ public static class SaveSystem
     public static void SaveHistory(Character character, int index)
     {
         BinaryFormatter bf = new BinaryFormatter();
-        string path = Application.persistentDataPath + @"history_" + index + ".fun";
+        string path = Application.persistentDataPath + @"/history_" + index + ".fun";
         FileStream fs = new FileStream(path, FileMode.Create);
         
         List<string> hour = new List<string>();
@@ -26,7 +26,7 @@ public static class SaveSystem
 
     public static HistoryData LoadHistory(int index)
     {
-        string path = Application.persistentDataPath + @"history_" + index + ".fun";
+        string path = Application.persistentDataPath + @"/history_" + index + ".fun";
 
         if (File.Exists(path))
         {
