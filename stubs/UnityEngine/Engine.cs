@@ -89,7 +89,7 @@ namespace UnityEngine
             }
         }
 
-        static void Each(string method)
+        internal static void Each(string method)
         {
             foreach (MonoBehaviour behaviour in live.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
             {
@@ -101,11 +101,6 @@ namespace UnityEngine
                 behaviour.started |= method == "Start";
                 Call(behaviour, method);
             }
-        }
-
-        internal static void Broadcast(string method)
-        {
-            Each(method);
         }
 
         /// <summary>
@@ -125,19 +120,16 @@ namespace UnityEngine
                     if (dx * dx + dy * dy < (a.radius + b.radius) * (a.radius + b.radius) && touchingNow.Add((a, b)) && !touching.Contains((a, b)))
                     {
                         entering.Add((a, b));
+                        entering.Add((b, a));
                     }
                 }
             }
             touching = touchingNow;
-            foreach (var (a, b) in entering)
+            foreach (var (self, other) in entering)
             {
-                foreach (MonoBehaviour behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+                foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
-                    Call(behaviour, "OnTriggerEnter2D", b);
-                }
-                foreach (MonoBehaviour behaviour in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Call(behaviour, "OnTriggerEnter2D", a);
+                    Call(behaviour, "OnTriggerEnter2D", other);
                 }
             }
         }
@@ -302,7 +294,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((field.IsPublic || type.Assembly == typeof(Engine).Assembly) && !field.Attributes.HasFlag(FieldAttributes.NotSerialized))
+                        if ((field.IsPublic || type.Assembly == typeof(Engine).Assembly) && !field.IsDefined(typeof(NonSerializedAttribute)))
                         {
                             field.SetValue(pair.Value, Copy(field.GetValue(pair.Key), copies));
                         }

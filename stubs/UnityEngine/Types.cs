@@ -128,7 +128,7 @@ namespace UnityEngine
         /// <summary>
         /// OnApplicationQuit to every behaviour.
         /// </summary>
-        public static void Quit() => Engine.Broadcast("OnApplicationQuit");
+        public static void Quit() => Engine.Each("OnApplicationQuit");
     }
 
     /// <summary>
