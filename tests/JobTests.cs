@@ -26,7 +26,11 @@ public class JobTests : IDisposable
         Program.Start();
     }
 
-    public void Dispose() => Console.SetOut(console);
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Directory.Delete(Application.persistentDataPath, true);
+    }
 
     static void Run(params string[] commands)
     {
