@@ -159,7 +159,7 @@ namespace UnityEngine
             set => rotation.radians = (float)Math.Atan2(-value.x, value.y);
         }
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
 
         public int childCount => children.Count;
 
