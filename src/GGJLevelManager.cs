@@ -73,9 +73,9 @@ public class GGJLevelManager : MonoBehaviour
             CGGJ.fillAmount += 0.01f;
             points[alienId]++;
 
-            // Every fifth point of one type cuts the spawn interval by 0.5s, e.g. 2.5 to 2.0; no
-            // lower bound is applied here.
-            if(points[alienId] % 5 == 0)
+            // Every fifth point of one type cuts the spawn interval by 0.5s, e.g. 2.5 to 2.0, down
+            // to 0.5s.
+            if(points[alienId] % 5 == 0 && spawnRate > 0.5f)
             {
                 spawnRate -= 0.5f;
             }
@@ -101,7 +101,7 @@ public class GGJLevelManager : MonoBehaviour
             points[id]++;
             Debug.Log("Done 2");
 
-            if (points[id] % 5 == 0)
+            if (points[id] % 5 == 0 && spawnRate > 0.5f)
             {
                 spawnRate -= 0.5f;
             }

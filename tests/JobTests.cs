@@ -296,6 +296,14 @@ public class JobTests : IDisposable
         Run("call GGJLevelManager ResetGameStats", "call GGJLevelManager AddPoint 4", "call GGJLevelManager AddPoint 4", "call GGJLevelManager AddPoint 4", "call GGJLevelManager AddPoint 5");
         Assert.Equal(0.03f, GGJLevelManager.instance.CGGJ.fillAmount, 3);
         Assert.Equal(0.8f, GGJLevelManager.instance.world.fireRate, 3);
+        // Seven steps of type 0 would take the spawn interval from 3 s below zero; it stops at 0.5 s.
+        for (int i = 0; i < 35; i++)
+        {
+            GGJLevelManager.instance.AddPoint(0);
+        }
+        StartSecretLevel();
+        Run("wait 1");
+        Assert.True(GameObject.FindGameObjectsWithTag("Alien").Length <= 3);
     }
 
     [Fact]
