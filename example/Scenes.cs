@@ -87,6 +87,12 @@ public static class Scenes
             new Message { messageText = "Who are you?", type = Message.Type.Sended },
             new Message { messageText = "Send me something", type = Message.Type.Sended },
         };
+        if (i == 0)
+        {
+            // The first contact has one reply more than the others.
+            data.received.Add(new Message { messageText = "Mum, is that you?", type = Message.Type.Sended });
+            data.sended.Add(new Message { messageText = "Of course, dear", messageTime = 3, writingTime = 1, type = Message.Type.Received });
+        }
         return data;
     }
 

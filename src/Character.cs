@@ -364,6 +364,11 @@ public class Character : MonoBehaviour
                 actualIndex++;
             }
         }
+        // Slots past this character's replies may still hold the previous chat's.
+        for (int i = actualIndex; i < sendableMessages.Length; i++)
+        {
+            sendableMessages[i].gameObject.SetActive(false);
+        }
     }
     #endregion
 

@@ -93,7 +93,7 @@ public class JobTests : IDisposable
     public void OpenAndCloseChat()
     {
         NewGame();
-        Run("wait 17.1", "click Chat2");
+        Run("wait 17.1", "click Chat1", "click Close", "click Chat2");
         Assert.Equal("+39 333 000 002", TextOf("ContactName"));
         Assert.Equal(2, Children("History").Count());
         Assert.Single(Children("History"), g => g.activeSelf);
