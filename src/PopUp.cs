@@ -24,6 +24,8 @@ public class PopUp : MonoBehaviour
         {
             PopUp toDestroy = popUps[0];
             popUps.Remove(toDestroy);
+            // Its Close never runs, so its share of the wait is released here.
+            waiting -= 1;
             Destroy(toDestroy.gameObject);
         }
         
@@ -37,7 +39,10 @@ public class PopUp : MonoBehaviour
             pop = errorColor;
         
         if(closeRoutine != null)
+        {
             StopCoroutine(closeRoutine);
+            waiting -= 1;
+        }
 
         message.text = msg;
         sendersNameT.text = sendersName;
@@ -59,6 +64,7 @@ public class PopUp : MonoBehaviour
     public void InstantClose()
     {
         popUps.Remove(this);
+        waiting -= 1;
         Destroy(gameObject);
         UI_Manager.instance.messenger.SetActive(true);
         

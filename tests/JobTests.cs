@@ -23,6 +23,9 @@ public class JobTests : IDisposable
     {
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Console.SetOut(output);
+        // Each test is a fresh launch: no popup is open or waiting from the one before.
+        PopUp.waiting = 0;
+        PopUp.popUps.Clear();
         Program.Start();
     }
 
@@ -315,6 +318,7 @@ public class JobTests : IDisposable
         Run("call \"PopUp(Clone)\" InstantClose");
         Assert.True(Shown("Messenger") && Shown("Home") && !Shown("World"));
         Assert.False(GGJLevelManager.instance.running);
+        Assert.Equal(2, PopUp.waiting);
     }
 
     [Fact]
@@ -327,6 +331,7 @@ public class JobTests : IDisposable
         }
         Run("wait 0.02");
         Assert.Equal(5, Engine.Objects.Count(g => g.name == "PopUp(Clone)"));
+        Assert.Equal(5, PopUp.waiting);
     }
 
     [Fact]
