@@ -17,8 +17,8 @@ public static class SaveSystem
         foreach (Message t in character.chatHistory)
             hour.Add(t.hour);
         
-        int siblindIndex = character.transform.GetSiblingIndex();
-        HistoryData hd = new HistoryData(character.sendedMessage, index, (int)character.assigned, character.isInitialized, hour, siblindIndex, character.haveUnread.activeSelf);
+        int siblingIndex = character.transform.GetSiblingIndex();
+        HistoryData hd = new HistoryData(character.sendedMessage, index, (int)character.assigned, character.isInitialized, hour, siblingIndex, character.haveUnread.activeSelf);
 
         bf.Serialize(fs, hd);
         fs.Close();
