@@ -172,9 +172,9 @@ public class GGJLevelManager : MonoBehaviour
             toDisable[i].SetActive(true);
         }
         GGJLevelManager.instance.CGGJ.fillAmount = 0;
-        GameObject[] aliens = GameObject.FindGameObjectsWithTag("Alien");
+        GameObject[] spawnedAliens = GameObject.FindGameObjectsWithTag("Alien");
 
-        foreach (var item in aliens)
+        foreach (var item in spawnedAliens)
         {
             Destroy(item);
         }
